@@ -101,15 +101,18 @@ public static class Host {
         status += $" | score {gm.score} best {PlayerPrefs.GetInt("bestScore")} coins {gm.Coins}"
             + $" timer {gm.gameTime:0.00} x{gm.gameTimeMultiplier:0.00} streak {gm.inARowCount} music {music}"
             + $" keeper {GameObject.Find("Keeper").transform.localPosition.y:0.00}{(Time.timeScale == 0 ? " paused" : "")} |";
-        foreach (var o in Player.objects.Where(o => o.activeInHierarchy && o.transform.parent?.gameObject.name != "Audio")) {
-            var text = o.GetComponent<Text>()?.text;
+        foreach (var o in Player.objects.Where(Shown)) {
+            var text = o.GetComponent<Text>();
             var sprite = o.GetComponent<SpriteRenderer>();
-            if (o.transform.parent != null || o.tag != "Untagged" || o.name.StartsWith("Coin") || sprite != null) {
-                status += " " + o.name + (text != null ? $" \"{text}\"" : "") + (sprite != null ? $" ({(sprite.enabled ? sprite.sprite?.name : "hidden")})" : "")
-                    + (o.GetComponent<Image>() != null ? " " + o.GetComponent<Image>().color : "")
-                    + (o.name == "CountdownBar" ? $" {o.transform.localScale.x:0.00}" : "");
-            }
+            var image = o.GetComponent<Image>();
+            status += " " + o.name + (text != null ? $" \"{text.text}\"" : "") + (image != null ? " " + image.color : "")
+                + (sprite != null ? $" ({(sprite.enabled ? sprite.sprite?.name : "hidden")})" : "")
+                + (o.name == "CountdownBar" ? $" {o.transform.localScale.x:0.00}" : "");
         }
         return status;
     }
+
+    // what the scripts show, hide or serve: the screens and their parts, the coins, the kicker, balls and kick shots
+    static bool Shown(GameObject o) => o.activeInHierarchy && (o.transform.parent != null && o.transform.parent.gameObject.name != "Audio"
+        || o.tag != "Untagged" || o.GetComponent<Coin>() != null || o.GetComponent<SpriteRenderer>() != null);
 }
