@@ -5,6 +5,13 @@ using UnityEngine.UI;
 // Builds in code what the editor's Game scene holds, with the names that the scripts look up; the art is blank.
 // The Start scene is not part of this project: it loads empty.
 public static class GameScene {
+    // the game opens on the Game scene, awake after its first frame
+    public static void Open() {
+        Player.buildScene = Build;
+        Scenes.Load("Game");
+        Player.Frame();
+    }
+
     public static void Build(string sceneName) {
         if (sceneName != "Game") {
             return;

@@ -14,9 +14,7 @@ public static class Host {
 
     public static void Main() {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        Player.buildScene = GameScene.Build;
-        Scenes.Load("Game");
-        Player.Frame();
+        GameScene.Open();
         Console.WriteLine(Status());
         string line;
         while ((line = Console.ReadLine()) != null) {

@@ -15,10 +15,8 @@ public class JobTests {
 
     public JobTests() {
         Console.SetOut(printed);
-        Player.buildScene = GameScene.Build;
         Time.timeScale = 1;
-        Scenes.Load("Game");
-        Player.Frame();
+        GameScene.Open();
     }
 
     static GameManager Gm => GameObject.Find("Main Camera").GetComponent<GameManager>();
