@@ -251,7 +251,7 @@ public class JobTests {
         Assert.InRange(Sm.counterTimerBar.transform.localScale.x, 0.4f, 0.7f);
         Do("wait 1.6");
         Assert.False(Sm.continueButton.activeSelf);
-        Assert.True(Sm.gameOverText.activeSelf);
+        Assert.True(Sm.gameOverText.activeSelf && Sm.homeButton.activeSelf && Sm.likeUsButton.activeSelf);
     }
 
     [Theory]
@@ -266,18 +266,18 @@ public class JobTests {
     }
 
     [Theory]
-    [InlineData("finished", 25, -30)]
-    [InlineData("skipped", 0, -79)]
-    [InlineData("failed", 0, -79)]
-    public void RewardedAd(string outcome, int reward, float music) {
+    [InlineData("finished", 25)]
+    [InlineData("skipped", 0)]
+    [InlineData("failed", 0)]
+    public void RewardedAd(string outcome, int reward) {
         GameOver();
         int money = Gm.Coins;
         Do("ad " + outcome, "watch");
         Assert.Equal(money + reward, Gm.Coins);
         Gm.musicGroup.audioMixer.GetFloat("MusicVolume", out float volume);
-        Assert.Equal(music, volume);
+        Assert.Equal(-30, volume);
         Assert.Equal(reward > 0, Played("CoinsFalling"));
-        Assert.True(Sm.gameOverScreen.activeSelf);
+        Assert.True(Sm.gameOverScreen.activeSelf && Sm.homeButton.activeSelf && Sm.likeUsButton.activeSelf);
         Assert.False(Sm.gameScreen.activeSelf || Sm.continueButton.activeSelf);
     }
 
